@@ -17,30 +17,28 @@ namespace Undying
             director.Stop();
             director.time = 0;
             director.Play();
-            // Redirection happens only once per object. Later calls reuse the component added
-            // here.
+            // The component is added once per object; each call redirects the output of the
+            // graph that Play just built.
             if (additionalData == null)
-            {
                 additionalData = director.gameObject.AddComponent<PlayableDirectorAdditionalData>();
-                if (director.playableGraph.IsValid())
+            if (director.playableGraph.IsValid())
+            {
+                var output = (AnimationPlayableOutput) director.playableGraph.GetOutputByType<AnimationPlayableOutput>(0);
+                if (output.IsOutputValid() && output.GetTarget() != null)
                 {
-                    var output = (AnimationPlayableOutput) director.playableGraph.GetOutputByType<AnimationPlayableOutput>(0);
-                    if (output.IsOutputValid() && output.GetTarget() != null)
-                    {
-                        // A second output targets the same Animator and takes over the original
-                        // output's source playable and port.
-                        additionalData.Output = AnimationPlayableOutput.Create(director.playableGraph, "fake", output.GetTarget());
+                    // A second output targets the same Animator and takes over the original
+                    // output's source playable and port.
+                    additionalData.Output = AnimationPlayableOutput.Create(director.playableGraph, "fake", output.GetTarget());
 
-                        var source = output.GetSourcePlayable();
-                        int outputPort = output.GetSourceOutputPort();
+                    var source = output.GetSourcePlayable();
+                    int outputPort = output.GetSourceOutputPort();
 
-                        output.SetSourcePlayable(Playable.Null);
-                        additionalData.Output.SetSourcePlayable(source, outputPort);
-                        additionalData.Output.SetWeight(1);
-                        // Clearing the original target keeps it from also writing to the Animator,
-                        // so only the new output drives it.
-                        output.SetTarget(null);
-                    }
+                    output.SetSourcePlayable(Playable.Null);
+                    additionalData.Output.SetSourcePlayable(source, outputPort);
+                    additionalData.Output.SetWeight(1);
+                    // Clearing the original target keeps it from also writing to the Animator,
+                    // so only the new output drives it.
+                    output.SetTarget(null);
                 }
             }
         }

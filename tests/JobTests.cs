@@ -53,7 +53,7 @@ public class JobTests : IDisposable
     float Weight => go.GetComponent<PlayableDirectorAdditionalData>().Output.GetWeight();
 
     [Fact]
-    public void AutoPlayRedirectsTheAnimationOutputOnce()
+    public void AutoPlayRedirectsTheAnimationOutputOnEachPlay()
     {
         Build();
         director.time = 2;
@@ -70,7 +70,8 @@ public class JobTests : IDisposable
         Assert.Equal(1, Weight);
         director.PlayWithRedirectOutput();
         Assert.Same(data, go.GetComponent<PlayableDirectorAdditionalData>());
-        Assert.Null(director.playableGraph.GetOutputByType<AnimationPlayableOutput>(1));
+        Assert.True(data.Output.IsOutputValid());
+        Assert.Null(((AnimationPlayableOutput)director.playableGraph.GetOutputByType<AnimationPlayableOutput>(0)).GetTarget());
     }
 
     [Fact]
