@@ -7,14 +7,14 @@ using Undying;
 using Xunit;
 
 // Timeline of 4 s: control clip on [0.25, 3.25), indicator clips on [0, 2) and [2, 4); 0.5 s frames.
-public class JobTests : IDisposable
+public class TimelineTests : IDisposable
 {
     readonly GameObject go = new();
     readonly Animator animator;
     readonly Renderer renderer;
     readonly PlayableDirector director;
 
-    public JobTests()
+    public TimelineTests()
     {
         animator = go.AddComponent<Animator>();
         renderer = go.AddComponent<Renderer>();
